@@ -1,0 +1,261 @@
+namespace TTOG
+{
+    using Microsoft.Xna.Framework;
+    using Microsoft.Xna.Framework.Content;
+    using Microsoft.Xna.Framework.Graphics;
+    using System;
+    using System.Collections.Generic;
+
+    internal class HeartofDarkness : Enemy
+    {
+        protected int animationIndex;
+        protected List<Animation> animations;
+        protected int attack = 4;
+        protected int hurtTimer = 0;
+        private Vector2 lPos = Vector2.Zero;
+        private int spawnTimer = 600;
+        protected Texture2D texture;
+        protected int timer = 300;
+        private int startTimer = 150;
+
+        public HeartofDarkness(Vector2 Position)
+        {
+            this.position = Position;
+            this.rectangle = new Rectangle(0, 0, 0x36, 0x18);
+            this.health = 100;
+            this.type = 11;
+        }
+
+        public override void Draw(SpriteBatch SpriteBatch, Controller Controller)
+        {
+            // The draw position is rounded to whole pixels to keep the sprite from shimmering at
+            // fractional positions.
+            Vector2 position = new Vector2((float) ((int) Math.Round((double) this.position.X)), (float) ((int) Math.Round((double) this.position.Y)));
+            this.animations[this.animationIndex].Draw(SpriteBatch, position, Color.White, 0f, 1f, TTOG.Controller.GetDepth(this.position.Y), false, Controller);
+            if (this.animations[3].ImageSpeed > 0)
+            {
+                // The bolts are drawn at a depth 0.1 below the boss's own depth.
+                this.animations[3].Draw(SpriteBatch, position, Color.White, 0f, 1f, TTOG.Controller.GetDepth(this.position.Y) - 0.1f, false, Controller);
+            }
+            if (this.animations[4].ImageSpeed > 0)
+            {
+                this.animations[4].Draw(SpriteBatch, this.lPos, Color.White, 0f, 1f, TTOG.Controller.GetDepth(this.position.Y) - 0.1f, false, Controller);
+            }
+        }
+
+        public void LoadContent(ContentManager Content)
+        {
+            this.texture = Content.Load<Texture2D>("HeartOfDarkness");
+            this.animations = new List<Animation>();
+            this.animationIndex = 0;
+            this.animations.Add(new Animation(this.texture, new Vector2(0f, 0f), new Vector2(41f, 76f), 0x52, 0x5c, 0x56, 0x5c, 0, true));
+            this.animations.Add(new Animation(this.texture, new Vector2(82f, 0f), new Vector2(41f, 76f), 0x52, 0x5c, 0x56, 0x5c, 0, true));
+            this.animations.Add(new Animation(this.texture, new Vector2(164f, 0f), new Vector2(41f, 76f), 0x52, 0x5c, 0x56, 0x5c, 0, true));
+            this.animations.Add(new Animation(Content.Load<Texture2D>("Lightning"), new Vector2(16f, 116f), 0x20, 0x80, 0x160, 0x80, 0, false));
+            this.animations.Add(new Animation(Content.Load<Texture2D>("Lightning"), new Vector2(16f, 116f), 0x20, 0x80, 0x160, 0x80, 0, false));
+            this.position.Y -= 1f;
+            // The boss starts in the dormant pose until it is woken.
+            this.animationIndex = 1;
+        }
+
+        public void Update(List<Node> Nodes, Guy Guy, List<Projectile> Projectiles, ContentManager Content, Controller Control)
+        {
+            if (this.startTimer <= 0)
+            {
+                this.startTimer = 0;
+            }
+            else
+            {
+                // This fires on the last tick before startTimer reaches 0, so the thunder and the
+                // wake bolt start exactly once, just as the fight begins.
+                if (this.startTimer == 1)
+                {
+                    Controller.SoundDictionary["Thunder"].Play(Controller.sfxVolume / 2f, 0f, 0f);
+                    this.animations[3].ImageSpeed = 5;
+                }
+                // The countdown runs only while item 0x13 is collected. Without it the boss stays
+                // dormant and the full 150 ticks restart, so the wake needs 150 consecutive ticks
+                // with the item held.
+                if (Controller.collectedItems.Contains(0x13))
+                {
+                    this.startTimer--;
+                }
+                else
+                {
+                    this.animationIndex = 1;
+                    this.startTimer = 150;
+                }  
+            }
+            // The wake bolt's fifth frame switches the boss from its dormant pose (animation 1) to
+            // its awake pose (animation 0).
+            if (this.animations[3].ImageIndex >= 5)
+            {
+                this.animationIndex = 0;
+            }
+            this.animations[this.animationIndex].Update(Control);
+            this.animations[3].Update(Control);
+            this.animations[4].Update(Control);
+            // Stopping the bolt at frame 10 hides it in Draw and leaves it ready for the next
+            // summon.
+            if (this.animations[4].ImageIndex >= 10)
+            {
+                this.animations[4].ImageIndex = 0;
+                this.animations[4].ImageSpeed = 0;
+            }
+            // Combat starts only once the wake bolt has played to frame 10. Clamping it there with
+            // speed 0 hides it again, since Draw shows the bolt only while ImageSpeed > 0.
+            if ((this.startTimer == 0) && (this.animations[3].ImageIndex >= 10))
+            {
+                this.animations[3].ImageIndex = 10;
+                this.animations[3].ImageSpeed = 0;
+                Node item = Nodes[Controller.nodeIndex];
+                if (this.timer > 0)
+                {
+                    this.timer--;
+                    // The check runs after the decrement, so shots fire at 80, 70, … 10 and 0:
+                    // nine shots aimed at the player's current position.
+                    if ((this.timer <= 80) && ((this.timer % 10) == 0))
+                    {
+                        Projectile projectile = new Projectile(this.position, Vector2.Normalize(Guy.Position - this.position), false, this.attack);
+                        projectile.LoadContent(Content);
+                        item.AddProjectile(projectile);
+                        Controller.SoundDictionary["Fire"].Play(Controller.sfxVolume, 0f, 0f);
+                    }
+                }
+                else if (this.timer == 0)
+                {
+                    this.timer = 300;
+                }
+                this.spawnTimer--;
+                if (this.spawnTimer <= 0)
+                {
+                    this.spawnTimer = 600;
+                    // The upper bound of Next is exclusive, so num is 0..7 and always matches one
+                    // of the eight branches.
+                    int num = Controller.random.Next(0, 8);
+                    // The bolt and the summoned enemy land 32..99 units from the current node's
+                    // position on each axis.
+                    this.lPos = new Vector2((float) Controller.random.Next(0x20, 0x64), (float) Controller.random.Next(0x20, 0x64)) + item.Position;
+                    Controller.SoundDictionary["Thunder"].Play(Controller.sfxVolume / 2f, 0f, 0f);
+                    if (num == 0)
+                    {
+                        Slime slime = new Slime(this.lPos);
+                        slime.LoadContent(Content);
+                        item.Enemies.Add(slime);
+                    }
+                    else if (num == 1)
+                    {
+                        BlackSlime blackSlime = new BlackSlime(this.lPos);
+                        blackSlime.LoadContent(Content);
+                        item.Enemies.Add(blackSlime);
+                    }
+                    else if (num == 2)
+                    {
+                        Eye eye = new Eye(this.lPos);
+                        eye.LoadContent(Content);
+                        item.Enemies.Add(eye);
+                    }
+                    else if (num == 3)
+                    {
+                        Skull skull = new Skull(this.lPos);
+                        skull.LoadContent(Content);
+                        item.Enemies.Add(skull);
+                    }
+                    else if (num == 4)
+                    {
+                        InvisibleSlime slime2 = new InvisibleSlime(this.lPos);
+                        slime2.LoadContent(Content);
+                        item.Enemies.Add(slime2);
+                    }
+                    else if (num == 5)
+                    {
+                        Helmet helmet = new Helmet(this.lPos);
+                        helmet.LoadContent(Content);
+                        item.Enemies.Add(helmet);
+                    }
+                    else if (num == 6)
+                    {
+                        Damocles damocles = new Damocles(this.lPos);
+                        damocles.LoadContent(Content);
+                        item.Enemies.Add(damocles);
+                    }
+                    else if (num == 7)
+                    {
+                        Wisp wisp = new Wisp(this.lPos);
+                        wisp.LoadContent(Content);
+                        item.Enemies.Add(wisp);
+                    }
+                    // Starts the summon bolt. Draw shows it only while ImageSpeed > 0, and the
+                    // check after the animation updates stops it and rewinds it once it reaches
+                    // frame 10.
+                    this.animations[4].ImageSpeed = 5;
+                }
+                // Centres the 54×24 hit box on position. Until the boss wakes it is not updated
+                // and deals no contact damage.
+                this.rectangle.X = (int) Math.Round((double) (this.position.X - (((float) this.rectangle.Width) / 2f)));
+                this.rectangle.Y = (int) Math.Round((double) (this.position.Y - (((float) this.rectangle.Height) / 2f)));
+                if (this.rectangle.Intersects(Guy.Rectangle))
+                {
+                    Guy.Damage(this.attack);
+                }
+            
+           // The sword is tested as a 1×1 point AttackRadius away from the player. It points up by
+           // default, and directions 1, 2 and 3 point right, down and left.
+           Rectangle rectangle = new Rectangle(0, (int) -Guy.AttackRadius, 1, 1);
+                if (Guy.Direction == 1)
+                {
+                    rectangle = new Rectangle((int) Guy.AttackRadius, 0, 1, 1);
+                }
+                if (Guy.Direction == 2)
+                {
+                    rectangle = new Rectangle(0, (int) Guy.AttackRadius, 1, 1);
+                }
+                if (Guy.Direction == 3)
+                {
+                    rectangle = new Rectangle((int) -Guy.AttackRadius, 0, 1, 1);
+                }
+                rectangle.X += (int) Guy.Position.X;
+                rectangle.Y += (int) Guy.Position.Y;
+                // HasAttacked limits each swing to one hit. hurtTimer gives 4 ticks of immunity,
+                // and hits are blocked while the player is hurt.
+                if (((this.rectangle.Intersects(rectangle) && (Guy.AttackTimer > 0)) && ((Guy.HurtTimer == 0) && !Guy.HasAttacked)) && (this.hurtTimer == 0))
+                {
+                    this.health -= Guy.Attack;
+                    Guy.HasAttacked = true;
+                    this.hurtTimer = 4;
+                    Controller.SoundDictionary["Deflect"].Play(Controller.sfxVolume, 0f, 0f);
+                }
+                for (int i = 0; i < Projectiles.Count; i++)
+                {
+                    if ((this.rectangle.Intersects(Projectiles[i].Rectangle) && Projectiles[i].IsActive) && Projectiles[i].IsFriendly)
+                    {
+                        // Every friendly wand shot touching the box costs 1 health and is
+                        // deactivated, so it cannot hit twice.
+                        this.health--;
+                        Projectiles[i].IsActive = false;
+                        Controller.enemiesHitWithWand++;
+                        // hurtTimer is decremented this same tick, so a wand hit shows the hurt
+                        // pose for one frame and grants no immunity.
+                        this.hurtTimer = 1;
+                    }
+                }
+                if (this.hurtTimer > 0)
+                {
+                    this.hurtTimer--;
+                    this.animationIndex = 2;
+                }
+                else
+                {
+                    this.hurtTimer = 0;
+                    this.animationIndex = 0;
+                }
+            }
+            // This check sits outside the wake block, but health only changes after the wake.
+            if (this.health <= 0)
+            {
+                this.isActive = false;
+                Controller.SoundDictionary["Die0"].Play(Controller.sfxVolume, 0f, 0f);
+            }
+        }
+    }
+}
