@@ -188,7 +188,7 @@ namespace TTOG
                 Vector2 offset = node.Position / 200 - here;
                 if (node.IsExplored && Math.Abs(offset.X) <= reach && Math.Abs(offset.Y) <= reach)
                     spriteBatch.Draw(pixel, new Rectangle((int)(centre.X + offset.X * cell), (int)(centre.Y + offset.Y * cell), cell - 1, cell - 1),
-                        offset == Vector2.Zero ? Color.Yellow : Color.Gray);
+                        offset == Vector2.Zero ? Color.Yellow : Color.LightGray);
             }
         }
 

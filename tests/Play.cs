@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using TTOG;
 
@@ -14,6 +15,7 @@ namespace TTOG.Tests
     sealed class Play : IDisposable
     {
         static readonly MethodInfo setKeys = typeof(Keyboard).GetMethod("SetKeys", BindingFlags.NonPublic | BindingFlags.Static);
+        static readonly FieldInfo soundSystemState = typeof(SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static);
 
         public readonly Controller Game;
 
@@ -22,6 +24,8 @@ namespace TTOG.Tests
             Controller.random = new Random(Seed);
             Game = new Controller();
             Game.IsFixedTimeStep = false;
+            Game.InactiveSleepTime = TimeSpan.Zero;
+            ((GraphicsDeviceManager)Game.Services.GetService(typeof(IGraphicsDeviceManager))).SynchronizeWithVerticalRetrace = false;
         }
 
         public Guy Guy { get { return Game.Guy; } }
@@ -32,6 +36,9 @@ namespace TTOG.Tests
             for (int i = 0; i < Frames; i++)
             {
                 setKeys.Invoke(null, new object[] { new List<Keys>(Held) });
+                // Drawing is slow in software, so only the last frame is drawn.
+                if (i < Frames - 1)
+                    Game.SuppressDraw();
                 Game.RunOneFrame();
             }
             setKeys.Invoke(null, new object[] { new List<Keys>() });
@@ -53,9 +60,31 @@ namespace TTOG.Tests
             }
         }
 
+        /// <summary>
+        /// The colour on screen at a world position, as the last frame drew it (the first frame
+        /// draws nothing).
+        /// </summary>
+        public Color ColourAt(Vector2 World)
+        {
+            Vector2 screen = (World - Game.Camera.Position) * 3;
+            return Screen(new Rectangle((int)screen.X, (int)screen.Y, 1, 1))[0];
+        }
+
+        public Color[] Screen(Rectangle Area)
+        {
+            Color[] colours = new Color[Area.Width * Area.Height];
+            Game.GraphicsDevice.GetBackBufferData(Area, colours, 0, colours.Length);
+            return colours;
+        }
+
+        /// <summary>
+        /// Disposing a Game shuts OpenAL down for good; marking the sound system as not started
+        /// lets the next game start it again.
+        /// </summary>
         public void Dispose()
         {
             Game.Dispose();
+            soundSystemState.SetValue(null, Enum.ToObject(soundSystemState.FieldType, 0));
         }
     }
 }
