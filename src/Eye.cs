@@ -187,9 +187,9 @@ namespace TTOG
             // swing damages only one enemy.
             if (Vector2.Distance(position, Guy.Position) < Guy.AttackRadius && Guy.AttackTimer > 0 && Guy.HurtTimer == 0 && !Guy.HasAttacked && hurtTimer == 0)
             {
-                // Directions 0 to 3 are up, right, down and left as tested here. The hit is
-                // rejected only when the enemy lies on the side given by that direction.
-                if (!(Guy.Direction == 0 && position.Y < Guy.Position.Y || Guy.Direction == 1 && position.X > Guy.Position.X || Guy.Direction == 2 && position.Y > Guy.Position.Y || Guy.Direction == 3 && position.X < Guy.Position.X))
+                // Directions 0 to 3 are up, right, down and left as tested here. The hit lands
+                // only when the enemy lies on the side given by that direction.
+                if (Guy.Direction == 0 && position.Y < Guy.Position.Y || Guy.Direction == 1 && position.X > Guy.Position.X || Guy.Direction == 2 && position.Y > Guy.Position.Y || Guy.Direction == 3 && position.X < Guy.Position.X)
                 {
                     health -= Guy.Attack;
                     Guy.HasAttacked = true;

@@ -158,7 +158,7 @@ namespace TTOG
             {
                 // Directions 0 to 3 exclude the side behind the swing, so only enemies in front of
                 // the player take damage.
-                if (!(Guy.Direction == 0 && position.Y < Guy.Position.Y || Guy.Direction == 1 && position.X > Guy.Position.X || Guy.Direction == 2 && position.Y > Guy.Position.Y || Guy.Direction == 3 && position.X < Guy.Position.X))
+                if (Guy.Direction == 0 && position.Y < Guy.Position.Y || Guy.Direction == 1 && position.X > Guy.Position.X || Guy.Direction == 2 && position.Y > Guy.Position.Y || Guy.Direction == 3 && position.X < Guy.Position.X)
                 {
                     health -= Guy.Attack;
                     // Marks the swing as used so one swing damages one enemy at most.

@@ -61,6 +61,38 @@ namespace TTOG.Tests
         }
 
         /// <summary>
+        /// Puts an enemy into the player's room, as the Heart of Darkness summons one.
+        /// </summary>
+        public T Spawn<T>(Vector2 At) where T : Enemy
+        {
+            T enemy = (T)Activator.CreateInstance(typeof(T), At);
+            typeof(T).GetMethod("LoadContent").Invoke(enemy, new object[] { Game.Content });
+            Room.Enemies.Add(enemy);
+            return enemy;
+        }
+
+        /// <summary>
+        /// An enemy's shot in the player's room.
+        /// </summary>
+        public Projectile Shoot(Vector2 At, Vector2 Velocity, int Power)
+        {
+            Projectile shot = new Projectile(At, Velocity, false, Power);
+            shot.LoadContent(Game.Content);
+            Room.AddProjectile(shot);
+            return shot;
+        }
+
+        public static int HealthOf(Enemy Enemy)
+        {
+            return (int)typeof(Enemy).GetField("health", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Enemy);
+        }
+
+        public static Vector2 Where(Enemy Enemy)
+        {
+            return (Vector2)typeof(Enemy).GetField("position", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Enemy);
+        }
+
+        /// <summary>
         /// The colour on screen at a world position, as the last frame drew it (the first frame
         /// draws nothing).
         /// </summary>

@@ -1,0 +1,159 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace TTOG.Tests
+{
+    public class FightTests
+    {
+        static readonly Vector2 below = new Vector2(0, 10), touching = new Vector2(0, 4);
+
+        static void Swing(Play Play)
+        {
+            Play.Step(1, Keys.Z);
+            Play.Step(5);
+        }
+
+        [Fact]
+        public void OneSwingHurtsOneEnemyInFrontWithinReach()
+        {
+            using (Play play = new Play(1))
+            {
+                play.Step(1);
+                Vector2 at = play.Guy.Position;
+                Slime near = play.Spawn<Slime>(at + below), alsoNear = play.Spawn<Slime>(at + new Vector2(4, 16));
+                Slime behind = play.Spawn<Slime>(at - new Vector2(0, 12)), far = play.Spawn<Slime>(at + new Vector2(0, 30));
+
+                Swing(play);
+                Assert.False(near.IsActive);
+                Assert.True(alsoNear.IsActive);
+                Swing(play);
+                Assert.False(alsoNear.IsActive);
+                Swing(play);
+                Assert.True(behind.IsActive && far.IsActive);
+                Assert.Equal(2, Controller.enemiesKilled);
+            }
+        }
+
+        [Fact]
+        public void OneSwingDeflectsOneEnemyShotInFront()
+        {
+            using (Play play = new Play(1))
+            {
+                play.Step(1);
+                Projectile first = play.Shoot(play.Guy.Position + new Vector2(0, 9), Vector2.Zero, 2);
+                Projectile second = play.Shoot(play.Guy.Position + new Vector2(2, 9), Vector2.Zero, 2);
+
+                Swing(play);
+                Assert.False(first.IsActive);
+                Assert.True(second.IsActive);
+                Assert.Equal(1, Controller.projectilesDeflected);
+                Swing(play);
+                Assert.Equal(2, Controller.projectilesDeflected);
+                Assert.Equal(6, play.Guy.Health);
+            }
+        }
+
+        [Theory]
+        [InlineData(12, 1)]
+        [InlineData(16, 2)]
+        [InlineData(17, 3)]
+        public void WandsFireTheirBoltsAtMostOnceASecond(int Wand, int Bolts)
+        {
+            using (Play play = new Play(1))
+            {
+                play.Step(1);
+                Controller.collectedItems.Add(Wand);
+                // The side bolts spread one pixel for every two they fall.
+                foreach (int x in new[] { -23, 0, 23 })
+                    play.Spawn<Cactus>(play.Guy.Position + new Vector2(x, 50));
+
+                Swing(play);
+                play.Step(40);
+                Assert.Equal(Bolts, Controller.enemiesHitWithWand);
+                Swing(play);
+                play.Step(40);
+                Assert.Equal(Bolts, Controller.enemiesHitWithWand);
+                Swing(play);
+                play.Step(40);
+                Assert.Equal(2 * Bolts, Controller.enemiesHitWithWand);
+            }
+        }
+
+        [Fact]
+        public void BoltsDieAtTheRoomsEdge()
+        {
+            using (Play play = new Play(1))
+            {
+                Color bolt = new Color(0xff, 0x80, 0x00);
+                play.Step(1);
+                Controller.collectedItems.Add(12);
+                play.Step(1, Keys.Right);
+                play.Step(1, Keys.Z);
+                play.Step(10);
+                Assert.Contains(bolt, play.Screen(new Rectangle(0, 0, 600, 600)));
+                // At three pixels a frame it would stand in the right doorway by now.
+                play.Step(20);
+                Assert.DoesNotContain(bolt, play.Screen(new Rectangle(0, 0, 600, 600)));
+            }
+        }
+
+        [Fact]
+        public void ContactCostsHealthThenGivesSixtyFramesOfGrace()
+        {
+            using (Play play = new Play(1))
+            {
+                play.Step(1);
+                play.Spawn<Cactus>(play.Guy.Position + new Vector2(0, 4));
+                play.Step(1);
+                Assert.Equal(5, play.Guy.Health);
+                play.Step(58);
+                Assert.Equal(5, play.Guy.Health);
+                play.Step(2);
+                Assert.Equal(4, play.Guy.Health);
+            }
+        }
+
+        [Fact]
+        public void DamageIsPowerOverDefenceRoundedUp()
+        {
+            using (Play play = new Play(1))
+            {
+                play.Step(1);
+                Controller.collectedItems.Add(11);
+                play.Shoot(play.Guy.Position + touching, Vector2.Zero, 3);
+                play.Step(5);
+                Assert.Equal(4, play.Guy.Health);
+
+                Controller.collectedItems.Add(7);
+                play.Step(60);
+                play.Shoot(play.Guy.Position + touching, Vector2.Zero, 1);
+                play.Step(5);
+                Assert.Equal(3, play.Guy.Health);
+            }
+        }
+
+        [Fact]
+        public void HaloRevivesOnceThenThePlayerFallsAndStops()
+        {
+            using (Play play = new Play(1))
+            {
+                play.Step(1);
+                Controller.collectedItems.Add(13);
+                play.Shoot(play.Guy.Position + touching, Vector2.Zero, 6);
+                play.Step(5);
+                Assert.Equal(6, play.Guy.Health);
+                Assert.True(play.Guy.IsActive);
+
+                play.Step(60);
+                play.Shoot(play.Guy.Position + touching, Vector2.Zero, 6);
+                play.Step(5);
+                Assert.False(play.Guy.IsActive);
+                Vector2 fallen = play.Guy.Position;
+                play.Step(20, Keys.Left);
+                Assert.Equal(fallen, play.Guy.Position);
+            }
+        }
+    }
+}
