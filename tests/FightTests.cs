@@ -91,10 +91,12 @@ namespace TTOG.Tests
                 Controller.collectedItems.Add(12);
                 play.Step(1, Keys.Right);
                 play.Step(1, Keys.Z);
-                play.Step(10);
+                play.Step(9);
+                play.Look();
                 Assert.Contains(bolt, play.Screen(new Rectangle(0, 0, 600, 600)));
                 // At three pixels a frame it would stand in the right doorway by now.
-                play.Step(20);
+                play.Step(19);
+                play.Look();
                 Assert.DoesNotContain(bolt, play.Screen(new Rectangle(0, 0, 600, 600)));
             }
         }

@@ -18,6 +18,7 @@ namespace TTOG.Tests
         static readonly FieldInfo soundSystemState = typeof(SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static);
 
         public readonly Controller Game;
+        bool looked;
 
         public Play(int Seed)
         {
@@ -36,9 +37,8 @@ namespace TTOG.Tests
             for (int i = 0; i < Frames; i++)
             {
                 setKeys.Invoke(null, new object[] { new List<Keys>(Held) });
-                // Drawing is slow in software, so only the last frame is drawn.
-                if (i < Frames - 1)
-                    Game.SuppressDraw();
+                // Drawing is slow in software, so only Look draws.
+                Game.SuppressDraw();
                 Game.RunOneFrame();
             }
             setKeys.Invoke(null, new object[] { new List<Keys>() });
@@ -93,8 +93,19 @@ namespace TTOG.Tests
         }
 
         /// <summary>
-        /// The colour on screen at a world position, as the last frame drew it (the first frame
-        /// draws nothing).
+        /// Runs a frame that is drawn, for ColourAt and Screen to read; a game's first draw shows
+        /// nothing, so the first look runs two.
+        /// </summary>
+        public void Look()
+        {
+            if (!looked)
+                Game.RunOneFrame();
+            looked = true;
+            Game.RunOneFrame();
+        }
+
+        /// <summary>
+        /// The colour on screen at a world position, as Look drew it.
         /// </summary>
         public Color ColourAt(Vector2 World)
         {

@@ -22,7 +22,7 @@ namespace TTOG.Tests
             Play.Step(1);
             Controller.danger = 0;
             Play.WalkTo(new Vector2(300, 100));
-            Play.Step(1);
+            Play.Look();
         }
 
         [Fact]
@@ -37,6 +37,7 @@ namespace TTOG.Tests
                 Assert.Contains(Color.White, play.Screen(healthLine));
 
                 play.Step(180);
+                play.Look();
                 Assert.Empty(play.Game.Messages);
                 Assert.DoesNotContain(Color.White, play.Screen(messageLine));
             }
@@ -48,8 +49,7 @@ namespace TTOG.Tests
             using (Play play = new Play(1))
             {
                 Controller.triumph = new Vector2(40, 0);
-                play.Step(1);
-                play.Step(1);
+                play.Look();
                 Assert.NotEqual(Color.Yellow, At(play, 539, 67));
 
                 // Eight pixels a room about (536, 64), the player's room yellow.
@@ -62,10 +62,10 @@ namespace TTOG.Tests
 
                 // The needle reaches 30 pixels from (560, 560) toward the triumph room.
                 Controller.collectedItems.Add(1);
-                play.Step(1);
+                play.Look();
                 Assert.Equal(Color.Red, At(play, 580, 560));
                 Controller.triumph = new Vector2(1, 40);
-                play.Step(1);
+                play.Look();
                 Assert.Equal(Color.Red, At(play, 560, 580));
                 Assert.NotEqual(Color.Red, At(play, 580, 560));
             }

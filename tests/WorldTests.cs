@@ -6,8 +6,9 @@ namespace TTOG.Tests
 {
     public class WorldTests
     {
-        // The flat colours of the placeholder floors BG2 (start) and BG0 (triumph).
+        // The flat colours of the placeholder floors BG2 (start) and BG0 (triumph), and of the rocks.
         static readonly Color startFloor = new Color(0x28, 0x3a, 0x28), triumphFloor = new Color(0x40, 0x10, 0x10);
+        static readonly Color rock = new Color(0x6e, 0x6a, 0x64);
 
         // No rock reaches below y 168 in a room, nor a wall above y 184.
         static readonly Vector2 bareFloor = new Vector2(60, 176);
@@ -19,7 +20,7 @@ namespace TTOG.Tests
             {
                 Assert.Equal(0, Controller.danger);
                 play.Step(1);
-                play.Step(1);
+                play.Look();
 
                 Node start = play.Game.Nodes[0];
                 Assert.Equal(Vector2.Zero, start.Position);
@@ -74,6 +75,9 @@ namespace TTOG.Tests
                 Assert.IsType<Helmet>(Assert.Single(room.Enemies));
                 Assert.Equal(16, Controller.danger);
                 Assert.Equal(2, Controller.roomsExplored);
+                play.Step(20);
+                play.Look();
+                Assert.Contains(rock, play.Screen(new Rectangle(0, 0, 600, 600)));
 
                 // A room beyond each open doorway, and every pair of neighbours agrees on their wall.
                 Assert.Equal(room.UpOpen, play.Game.Nodes.Exists(n => n.Position == room.Position + new Vector2(0, -200)));
@@ -100,6 +104,7 @@ namespace TTOG.Tests
                 Controller.danger = 15;
                 play.Step(110, Keys.Right);
                 play.Step(20);
+                play.Look();
 
                 Assert.IsType<HeartofDarkness>(Assert.Single(play.Room.Enemies));
                 Assert.Equal(triumphFloor, play.ColourAt(play.Room.Position + bareFloor));
