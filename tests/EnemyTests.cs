@@ -70,8 +70,7 @@ namespace TTOG.Tests
             {
                 play.Step(1);
                 Helmet helmet = play.Spawn<Helmet>(play.Guy.Position + new Vector2(0, 14));
-                play.Step(1, Keys.Z);
-                play.Step(5);
+                play.Swing();
                 Assert.Equal(5, Play.HealthOf(helmet));
                 Assert.True(Play.Where(helmet).Y > play.Guy.Position.Y + 20);
             }

@@ -9,12 +9,6 @@ namespace TTOG.Tests
     {
         static readonly Vector2 below = new Vector2(0, 10), touching = new Vector2(0, 4);
 
-        static void Swing(Play Play)
-        {
-            Play.Step(1, Keys.Z);
-            Play.Step(5);
-        }
-
         [Fact]
         public void OneSwingHurtsOneEnemyInFrontWithinReach()
         {
@@ -25,12 +19,12 @@ namespace TTOG.Tests
                 Slime near = play.Spawn<Slime>(at + below), alsoNear = play.Spawn<Slime>(at + new Vector2(4, 16));
                 Slime behind = play.Spawn<Slime>(at - new Vector2(0, 12)), far = play.Spawn<Slime>(at + new Vector2(0, 30));
 
-                Swing(play);
+                play.Swing();
                 Assert.False(near.IsActive);
                 Assert.True(alsoNear.IsActive);
-                Swing(play);
+                play.Swing();
                 Assert.False(alsoNear.IsActive);
-                Swing(play);
+                play.Swing();
                 Assert.True(behind.IsActive && far.IsActive);
                 Assert.Equal(2, Controller.enemiesKilled);
             }
@@ -45,11 +39,11 @@ namespace TTOG.Tests
                 Projectile first = play.Shoot(play.Guy.Position + new Vector2(0, 9), Vector2.Zero, 2);
                 Projectile second = play.Shoot(play.Guy.Position + new Vector2(2, 9), Vector2.Zero, 2);
 
-                Swing(play);
+                play.Swing();
                 Assert.False(first.IsActive);
                 Assert.True(second.IsActive);
                 Assert.Equal(1, Controller.projectilesDeflected);
-                Swing(play);
+                play.Swing();
                 Assert.Equal(2, Controller.projectilesDeflected);
                 Assert.Equal(6, play.Guy.Health);
             }
@@ -69,13 +63,13 @@ namespace TTOG.Tests
                 foreach (int x in new[] { -23, 0, 23 })
                     play.Spawn<Cactus>(play.Guy.Position + new Vector2(x, 50));
 
-                Swing(play);
+                play.Swing();
                 play.Step(40);
                 Assert.Equal(Bolts, Controller.enemiesHitWithWand);
-                Swing(play);
+                play.Swing();
                 play.Step(40);
                 Assert.Equal(Bolts, Controller.enemiesHitWithWand);
-                Swing(play);
+                play.Swing();
                 play.Step(40);
                 Assert.Equal(2 * Bolts, Controller.enemiesHitWithWand);
             }

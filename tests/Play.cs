@@ -45,6 +45,15 @@ namespace TTOG.Tests
         }
 
         /// <summary>
+        /// Presses Z and waits till the swing is over.
+        /// </summary>
+        public void Swing()
+        {
+            Step(1, Keys.Z);
+            Step(5);
+        }
+
+        /// <summary>
         /// Holds the arrow keys that lead to Goal, one axis at a time, until the player stands
         /// there or the frames run out.
         /// </summary>

@@ -7,12 +7,6 @@ namespace TTOG.Tests
 {
     public class RewardTests
     {
-        static void Swing(Play Play)
-        {
-            Play.Step(1, Keys.Z);
-            Play.Step(5);
-        }
-
         [Fact]
         public void ChestAtItsMarkStrikesThenGivesItsItem()
         {
@@ -21,7 +15,7 @@ namespace TTOG.Tests
                 play.Step(1);
                 Controller.enemiesKilled = 19;
                 play.Spawn<Slime>(play.Guy.Position + new Vector2(0, 10));
-                Swing(play);
+                play.Swing();
                 Assert.Contains(12, Controller.droppedItems);
 
                 // The chest stands at the room's centre, under the player, but opens only once the
@@ -77,7 +71,7 @@ namespace TTOG.Tests
                 Controller.projectilesDeflected = 9;
                 Controller.droppedItems.Add(14);
                 play.Shoot(play.Guy.Position + new Vector2(0, 9), Vector2.Zero, 2);
-                Swing(play);
+                play.Swing();
                 play.Step(60);
                 Assert.Contains("Found the Lantern!", play.Game.Messages);
                 Assert.Equal(8, play.Guy.Health);
@@ -109,10 +103,10 @@ namespace TTOG.Tests
                 Assert.InRange(play.Screen(new Rectangle(0, 0, 600, 600)).Count(c => c == slime), 3000, 10000);
 
                 Wisp wisp = play.Spawn<Wisp>(play.Guy.Position + new Vector2(0, 16));
-                Swing(play);
+                play.Swing();
                 Assert.Equal(6, Play.HealthOf(wisp));
                 Controller.collectedItems.Add(14);
-                Swing(play);
+                play.Swing();
                 Assert.Equal(5, Play.HealthOf(wisp));
             }
         }
