@@ -4,7 +4,6 @@ using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
-using TTOG;
 
 namespace TTOG.Tests
 {
@@ -26,7 +25,6 @@ namespace TTOG.Tests
             Game = new Controller();
             Game.IsFixedTimeStep = false;
             Game.InactiveSleepTime = TimeSpan.Zero;
-            ((GraphicsDeviceManager)Game.Services.GetService(typeof(IGraphicsDeviceManager))).SynchronizeWithVerticalRetrace = false;
         }
 
         public Guy Guy { get { return Game.Guy; } }
