@@ -7,7 +7,16 @@ namespace TTOG.Tests
 {
     public class FightTests
     {
-        static readonly Vector2 below = new Vector2(0, 10), touching = new Vector2(0, 4);
+        static readonly Vector2 below = new Vector2(0, 10);
+
+        /// <summary>
+        /// An enemy shot of the given power, laid on the player, and the frames it takes to land.
+        /// </summary>
+        static void ShootThePlayer(Play Play, int Power)
+        {
+            Play.Shoot(Play.Guy.Position + new Vector2(0, 4), Vector2.Zero, Power);
+            Play.Step(5);
+        }
 
         [Fact]
         public void OneSwingHurtsOneEnemyInFrontWithinReach()
@@ -118,14 +127,12 @@ namespace TTOG.Tests
             {
                 play.Step(1);
                 Controller.collectedItems.Add(11);
-                play.Shoot(play.Guy.Position + touching, Vector2.Zero, 3);
-                play.Step(5);
+                ShootThePlayer(play, 3);
                 Assert.Equal(4, play.Guy.Health);
 
                 Controller.collectedItems.Add(7);
                 play.Step(60);
-                play.Shoot(play.Guy.Position + touching, Vector2.Zero, 1);
-                play.Step(5);
+                ShootThePlayer(play, 1);
                 Assert.Equal(3, play.Guy.Health);
             }
         }
@@ -137,14 +144,12 @@ namespace TTOG.Tests
             {
                 play.Step(1);
                 Controller.collectedItems.Add(13);
-                play.Shoot(play.Guy.Position + touching, Vector2.Zero, 6);
-                play.Step(5);
+                ShootThePlayer(play, 6);
                 Assert.Equal(6, play.Guy.Health);
                 Assert.True(play.Guy.IsActive);
 
                 play.Step(60);
-                play.Shoot(play.Guy.Position + touching, Vector2.Zero, 6);
-                play.Step(5);
+                ShootThePlayer(play, 6);
                 Assert.False(play.Guy.IsActive);
                 Vector2 fallen = play.Guy.Position;
                 play.Step(20, Keys.Left);
