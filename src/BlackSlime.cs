@@ -79,7 +79,7 @@ namespace TTOG
                 animations[1].ImageIndex = 0;
             }
 
-            velocity = Vector2.Normalize(Guy.Position - position) / 2;
+            velocity = position == Guy.Position ? Vector2.Zero : Vector2.Normalize(Guy.Position - position) / 2;
 
             Node Node = Nodes[Controller.nodeIndex];
 

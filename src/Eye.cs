@@ -93,9 +93,10 @@ namespace TTOG
                 blocked = true;
             }
 
-            // If blocked, won't animate
+            // If blocked, won't move or animate
             if (blocked)
             {
+                velocity = Vector2.Zero;
                 animations[animationIndex].ImageSpeed = 0;
             }
             else

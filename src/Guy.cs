@@ -427,9 +427,9 @@ namespace TTOG
                     }
                 }
                  
-                // Item 6 scales speed by 1.5 unless hurt. This runs only on frames when no swing
-                // is active, so velocity is not multiplied again mid-swing.
-                if (Controller.collectedItems.Contains(6) && hurtTimer == 0)
+                // Item 6 scales speed by 1.5 unless hurt. A swing that starts here keeps the
+                // velocity already scaled, so it is not multiplied again.
+                if (Controller.collectedItems.Contains(6) && hurtTimer == 0 && attackTimer == 0)
                     velocity *= 1.5f;
             }
         }

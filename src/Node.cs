@@ -1051,6 +1051,7 @@ namespace TTOG
                 if (!projectiles[i].IsActive)
                 {
                     projectiles.RemoveAt(i);
+                    i--;
                     Controller.SoundDictionary["Projectile"].Play(Controller.sfxVolume, 0, 0);
 
                     // Every reward below needs chests.Count == 0, so each room holds at most one
@@ -1129,6 +1130,7 @@ namespace TTOG
                     }
 
                     enemies.RemoveAt(i);
+                    i--;
 
                     if (Controller.enemiesKilled >= 20 && !Controller.droppedItems.Contains(12) && !isTriumph && chests.Count == 0)
                     {

@@ -60,8 +60,7 @@ namespace TTOG
 
             Node node = Nodes[Controller.nodeIndex];
 
-            // The frame is chosen from the exact diagonal. After a wall zeroes one axis, no case
-            // matches and the last frame stays.
+            // The frame is chosen from the exact diagonal.
             if (velocity == new Vector2(1, 1))
             {
                 animations[0].ImageIndex = 3;
@@ -82,15 +81,14 @@ namespace TTOG
             // Collision
             for (int i = 0; i < node.Rectangles.Count; i++)
             {
-                // A blocked axis goes to 0 here and stays 0, because negating 0 at the margins
-                // never brings it back.
+                // A blocked axis bounces back, as it does at the margins.
                 if ((position.Y - rectangle.Height / 2 < node.Rectangles[i].Y + node.Rectangles[i].Height) && (position.Y + rectangle.Height / 2 > node.Rectangles[i].Y))
                 {
                     if (position.X - rectangle.Width / 2 < node.Rectangles[i].X)
                     {
                         if (position.X + rectangle.Width / 2 + velocity.X > node.Rectangles[i].X)
                         {
-                            velocity.X = 0;
+                            velocity.X = -velocity.X;
                             position.X = node.Rectangles[i].X - rectangle.Width / 2;
                         }
                     }
@@ -98,7 +96,7 @@ namespace TTOG
                     {
                         if (position.X - rectangle.Width / 2 + velocity.X < node.Rectangles[i].X + node.Rectangles[i].Width)
                         {
-                            velocity.X = 0;
+                            velocity.X = -velocity.X;
                             position.X = node.Rectangles[i].X + node.Rectangles[i].Width + rectangle.Width / 2;
                         }
                     }
@@ -110,7 +108,7 @@ namespace TTOG
                     {
                         if (position.Y + rectangle.Height / 2 + velocity.Y > node.Rectangles[i].Y)
                         {
-                            velocity.Y = 0;
+                            velocity.Y = -velocity.Y;
                             position.Y = node.Rectangles[i].Y - rectangle.Height / 2;
                         }
                     }
@@ -118,7 +116,7 @@ namespace TTOG
                     {
                         if (position.Y - rectangle.Height / 2 + velocity.Y < node.Rectangles[i].Y + node.Rectangles[i].Height)
                         {
-                            velocity.Y = 0;
+                            velocity.Y = -velocity.Y;
                             position.Y = node.Rectangles[i].Y + node.Rectangles[i].Height + rectangle.Height / 2;
                         }
                     }

@@ -81,9 +81,9 @@ namespace TTOG
                 animations[1].ImageIndex = 0;
             }
 
-            // Half a unit per frame toward the player. If the slime sits exactly on the player's
-            // position, Normalize gives NaN.
-            velocity = Vector2.Normalize(Guy.Position - position) / 2;
+            // Half a unit per frame toward the player. On the player's exact position it stays, as
+            // Normalize of a zero vector gives NaN.
+            velocity = position == Guy.Position ? Vector2.Zero : Vector2.Normalize(Guy.Position - position) / 2;
             
                 // Only the walls of the current node are checked.
                 Node Node = Nodes[Controller.nodeIndex];

@@ -48,9 +48,9 @@ namespace TTOG
             Node tempNode = Nodes[Controller.nodeIndex];
 
             
-            // Drift speed is a quarter unit per frame; Normalize yields NaN if it sits exactly on
-            // the player.
-            velocity = Vector2.Normalize(Guy.Position - position) / 4;
+            // Drift speed is a quarter unit per frame; on the player's exact position it stays, as
+            // Normalize yields NaN there.
+            velocity = position == Guy.Position ? Vector2.Zero : Vector2.Normalize(Guy.Position - position) / 4;
             for (int i = 0; i < tempNode.Rectangles.Count; i++)
             {
                 if (position.Y - rectangle.Height / 2 < tempNode.Rectangles[i].Y + tempNode.Rectangles[i].Height && position.Y + rectangle.Height / 2 > tempNode.Rectangles[i].Y)
@@ -119,9 +119,10 @@ namespace TTOG
                         health -= Guy.Attack;
                         Guy.HasAttacked = true;
                         hurtTimer = 8;
-                        // A sword hit pushes it 2 units away from the player for this frame only,
-                        // since velocity is rebuilt at the start of the next update.
+                        // A sword hit pushes it 2 units away from the player at once, since velocity
+                        // is rebuilt at the start of the next update.
                         velocity = Vector2.Normalize(Guy.Position - position) * -2;
+                        position += velocity;
                         Controller.SoundDictionary["Hurt3"].Play(Controller.sfxVolume, 0, 0);
                     }
                 }

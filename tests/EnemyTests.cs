@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -49,7 +50,7 @@ namespace TTOG.Tests
                 play.Step(1);
                 play.Guy.Health = 1000;
                 Controller.collectedItems.AddRange(new[] { 17, 14 });
-                Enemy enemy = (Enemy)typeof(Play).GetMethod("Spawn").MakeGenericMethod(Kind).Invoke(play, new object[] { new Vector2(150, 60) });
+                Enemy enemy = play.Spawn(Kind, new Vector2(150, 60));
 
                 Hunt(play, enemy, 3000);
                 Assert.False(enemy.IsActive);
@@ -73,6 +74,57 @@ namespace TTOG.Tests
                 play.Swing();
                 Assert.Equal(5, Play.HealthOf(helmet));
                 Assert.True(Play.Where(helmet).Y > play.Guy.Position.Y + 20);
+            }
+        }
+
+        [Fact]
+        public void EyeStopsWhenThePlayerIsInItsSight()
+        {
+            using (Play play = new Play(1))
+            {
+                play.Step(1);
+                // It faces right, at the player, and sees from its second frame on.
+                Eye eye = play.Spawn<Eye>(play.Guy.Position - new Vector2(40, 0));
+                play.Step(1);
+                Vector2 at = Play.Where(eye);
+                play.Step(1);
+                Assert.Equal(at, Play.Where(eye));
+            }
+        }
+
+        [Fact]
+        public void SkullBouncesOffTheBlockInTheTriumphRoomOnBothAxes()
+        {
+            using (Play play = new Play(1))
+            {
+                Controller.triumph = new Vector2(1, 0);
+                play.Step(1);
+                play.WalkTo(new Vector2(250, 100));
+                // Heading down and right, into the left face of the block at x 290 to 310.
+                Skull skull = play.Spawn<Skull>(new Vector2(270, 80));
+                typeof(Skull).GetField("velocity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(skull, new Vector2(1, 1));
+                play.Step(100);
+                Vector2 before = Play.Where(skull);
+                play.Step(10);
+                Vector2 after = Play.Where(skull);
+                Assert.True(after.X != before.X && after.Y != before.Y);
+            }
+        }
+
+        [Theory]
+        [InlineData(typeof(Slime))]
+        [InlineData(typeof(BlackSlime))]
+        [InlineData(typeof(InvisibleSlime))]
+        [InlineData(typeof(Wisp))]
+        public void ChasersComeToRestOnAStillPlayer(Type Kind)
+        {
+            using (Play play = new Play(1))
+            {
+                play.Step(1);
+                play.Guy.Health = 1000;
+                Enemy enemy = play.Spawn(Kind, play.Guy.Position + new Vector2(0, 16));
+                play.Step(200);
+                Assert.Equal(play.Guy.Position, Play.Where(enemy));
             }
         }
     }

@@ -39,6 +39,23 @@ namespace TTOG.Tests
             }
         }
 
+        [Theory]
+        [InlineData(typeof(BlackSlime))]
+        [InlineData(typeof(InvisibleSlime))]
+        [InlineData(typeof(Eye))]
+        [InlineData(typeof(Skull))]
+        public void SwingHurtsEachKindInFront(Type Kind)
+        {
+            using (Play play = new Play(1))
+            {
+                play.Step(1);
+                Enemy enemy = play.Spawn(Kind, play.Guy.Position + below);
+                int health = Play.HealthOf(enemy);
+                play.Swing();
+                Assert.True(Play.HealthOf(enemy) < health);
+            }
+        }
+
         [Fact]
         public void OneSwingDeflectsOneEnemyShotInFront()
         {

@@ -72,8 +72,13 @@ namespace TTOG.Tests
         /// </summary>
         public T Spawn<T>(Vector2 At) where T : Enemy
         {
-            T enemy = (T)Activator.CreateInstance(typeof(T), At);
-            typeof(T).GetMethod("LoadContent").Invoke(enemy, new object[] { Game.Content });
+            return (T)Spawn(typeof(T), At);
+        }
+
+        public Enemy Spawn(Type Kind, Vector2 At)
+        {
+            Enemy enemy = (Enemy)Activator.CreateInstance(Kind, At);
+            Kind.GetMethod("LoadContent").Invoke(enemy, new object[] { Game.Content });
             Room.Enemies.Add(enemy);
             return enemy;
         }
