@@ -21,7 +21,7 @@ namespace TTOG
         public HeartofDarkness(Vector2 Position)
         {
             this.position = Position;
-            this.rectangle = new Rectangle(0, 0, 0x36, 0x18);
+            this.rectangle = new Rectangle(0, 0, 54, 24);
             this.health = 100;
             this.type = 11;
         }
@@ -30,16 +30,16 @@ namespace TTOG
         {
             // The draw position is rounded to whole pixels to keep the sprite from shimmering at
             // fractional positions.
-            Vector2 position = new Vector2((float) ((int) Math.Round((double) this.position.X)), (float) ((int) Math.Round((double) this.position.Y)));
-            this.animations[this.animationIndex].Draw(SpriteBatch, position, Color.White, 0f, 1f, TTOG.Controller.GetDepth(this.position.Y), false, Controller);
+            Vector2 position = new Vector2((int) Math.Round(this.position.X), (int) Math.Round(this.position.Y));
+            this.animations[this.animationIndex].Draw(SpriteBatch, position, Color.White, 0f, 1f, Controller.GetDepth(this.position.Y), false, Controller);
             if (this.animations[3].ImageSpeed > 0)
             {
                 // The bolts are drawn at a depth 0.1 below the boss's own depth.
-                this.animations[3].Draw(SpriteBatch, position, Color.White, 0f, 1f, TTOG.Controller.GetDepth(this.position.Y) - 0.1f, false, Controller);
+                this.animations[3].Draw(SpriteBatch, position, Color.White, 0f, 1f, Controller.GetDepth(this.position.Y) - 0.1f, false, Controller);
             }
             if (this.animations[4].ImageSpeed > 0)
             {
-                this.animations[4].Draw(SpriteBatch, this.lPos, Color.White, 0f, 1f, TTOG.Controller.GetDepth(this.position.Y) - 0.1f, false, Controller);
+                this.animations[4].Draw(SpriteBatch, this.lPos, Color.White, 0f, 1f, Controller.GetDepth(this.position.Y) - 0.1f, false, Controller);
             }
         }
 
@@ -48,11 +48,11 @@ namespace TTOG
             this.texture = Content.Load<Texture2D>("HeartOfDarkness");
             this.animations = new List<Animation>();
             this.animationIndex = 0;
-            this.animations.Add(new Animation(this.texture, new Vector2(0f, 0f), new Vector2(41f, 76f), 0x52, 0x5c, 0x56, 0x5c, 0, true));
-            this.animations.Add(new Animation(this.texture, new Vector2(82f, 0f), new Vector2(41f, 76f), 0x52, 0x5c, 0x56, 0x5c, 0, true));
-            this.animations.Add(new Animation(this.texture, new Vector2(164f, 0f), new Vector2(41f, 76f), 0x52, 0x5c, 0x56, 0x5c, 0, true));
-            this.animations.Add(new Animation(Content.Load<Texture2D>("Lightning"), new Vector2(16f, 116f), 0x20, 0x80, 0x160, 0x80, 0, false));
-            this.animations.Add(new Animation(Content.Load<Texture2D>("Lightning"), new Vector2(16f, 116f), 0x20, 0x80, 0x160, 0x80, 0, false));
+            this.animations.Add(new Animation(this.texture, new Vector2(0f, 0f), new Vector2(41f, 76f), 82, 92, 86, 92, 0, true));
+            this.animations.Add(new Animation(this.texture, new Vector2(82f, 0f), new Vector2(41f, 76f), 82, 92, 86, 92, 0, true));
+            this.animations.Add(new Animation(this.texture, new Vector2(164f, 0f), new Vector2(41f, 76f), 82, 92, 86, 92, 0, true));
+            this.animations.Add(new Animation(Content.Load<Texture2D>("Lightning"), new Vector2(16f, 116f), 32, 128, 352, 128, 0, false));
+            this.animations.Add(new Animation(Content.Load<Texture2D>("Lightning"), new Vector2(16f, 116f), 32, 128, 352, 128, 0, false));
             this.position.Y -= 1f;
             // The boss starts in the dormant pose until it is woken.
             this.animationIndex = 1;
@@ -73,10 +73,10 @@ namespace TTOG
                     Controller.SoundDictionary["Thunder"].Play(Controller.sfxVolume / 2f, 0f, 0f);
                     this.animations[3].ImageSpeed = 5;
                 }
-                // The countdown runs only while item 0x13 is collected. Without it the boss stays
+                // The countdown runs only while item 19 is collected. Without it the boss stays
                 // dormant and the full 150 ticks restart, so the wake needs 150 consecutive ticks
                 // with the item held.
-                if (Controller.collectedItems.Contains(0x13))
+                if (Controller.collectedItems.Contains(19))
                 {
                     this.startTimer--;
                 }
@@ -104,7 +104,7 @@ namespace TTOG
             }
             // Combat starts only once the wake bolt has played to frame 10. Clamping it there with
             // speed 0 hides it again, since Draw shows the bolt only while ImageSpeed > 0.
-            if ((this.startTimer == 0) && (this.animations[3].ImageIndex >= 10))
+            if (this.startTimer == 0 && this.animations[3].ImageIndex >= 10)
             {
                 this.animations[3].ImageIndex = 10;
                 this.animations[3].ImageSpeed = 0;
@@ -114,7 +114,7 @@ namespace TTOG
                     this.timer--;
                     // The check runs after the decrement, so shots fire at 80, 70, … 10 and 0:
                     // nine shots aimed at the player's current position.
-                    if ((this.timer <= 80) && ((this.timer % 10) == 0))
+                    if (this.timer <= 80 && this.timer % 10 == 0)
                     {
                         Projectile projectile = new Projectile(this.position, Vector2.Normalize(Guy.Position - this.position), false, this.attack);
                         projectile.LoadContent(Content);
@@ -135,7 +135,7 @@ namespace TTOG
                     int num = Controller.random.Next(0, 8);
                     // The bolt and the summoned enemy land 32..99 units from the current node's
                     // position on each axis.
-                    this.lPos = new Vector2((float) Controller.random.Next(0x20, 0x64), (float) Controller.random.Next(0x20, 0x64)) + item.Position;
+                    this.lPos = new Vector2(Controller.random.Next(32, 100), Controller.random.Next(32, 100)) + item.Position;
                     Controller.SoundDictionary["Thunder"].Play(Controller.sfxVolume / 2f, 0f, 0f);
                     if (num == 0)
                     {
@@ -192,8 +192,8 @@ namespace TTOG
                 }
                 // Centres the 54×24 hit box on position. Until the boss wakes it is not updated
                 // and deals no contact damage.
-                this.rectangle.X = (int) Math.Round((double) (this.position.X - (((float) this.rectangle.Width) / 2f)));
-                this.rectangle.Y = (int) Math.Round((double) (this.position.Y - (((float) this.rectangle.Height) / 2f)));
+                this.rectangle.X = (int) Math.Round(this.position.X - this.rectangle.Width / 2f);
+                this.rectangle.Y = (int) Math.Round(this.position.Y - this.rectangle.Height / 2f);
                 if (this.rectangle.Intersects(Guy.Rectangle))
                 {
                     Guy.Damage(this.attack);
@@ -218,7 +218,7 @@ namespace TTOG
                 rectangle.Y += (int) Guy.Position.Y;
                 // HasAttacked limits each swing to one hit. hurtTimer gives 4 ticks of immunity,
                 // and hits are blocked while the player is hurt.
-                if (((this.rectangle.Intersects(rectangle) && (Guy.AttackTimer > 0)) && ((Guy.HurtTimer == 0) && !Guy.HasAttacked)) && (this.hurtTimer == 0))
+                if (this.rectangle.Intersects(rectangle) && Guy.AttackTimer > 0 && Guy.HurtTimer == 0 && !Guy.HasAttacked && this.hurtTimer == 0)
                 {
                     this.health -= Guy.Attack;
                     Guy.HasAttacked = true;
@@ -227,7 +227,7 @@ namespace TTOG
                 }
                 for (int i = 0; i < Projectiles.Count; i++)
                 {
-                    if ((this.rectangle.Intersects(Projectiles[i].Rectangle) && Projectiles[i].IsActive) && Projectiles[i].IsFriendly)
+                    if (this.rectangle.Intersects(Projectiles[i].Rectangle) && Projectiles[i].IsActive && Projectiles[i].IsFriendly)
                     {
                         // Every friendly wand shot touching the box costs 1 health and is
                         // deactivated, so it cannot hit twice.
