@@ -12,7 +12,7 @@ namespace TTOG
         protected List<Animation> animations;
         protected int attack = 4;
         protected int hurtTimer = 0;
-        private Vector2 lPos = Vector2.Zero;
+        private Vector2 lightningPosition = Vector2.Zero;
         private int spawnTimer = 600;
         protected Texture2D texture;
         protected int timer = 300;
@@ -39,7 +39,7 @@ namespace TTOG
             }
             if (this.animations[4].ImageSpeed > 0)
             {
-                this.animations[4].Draw(SpriteBatch, this.lPos, Color.White, 0f, 1f, Controller.GetDepth(this.position.Y) - 0.1f, false, Controller);
+                this.animations[4].Draw(SpriteBatch, this.lightningPosition, Color.White, 0f, 1f, Controller.GetDepth(this.position.Y) - 0.1f, false, Controller);
             }
         }
 
@@ -108,7 +108,7 @@ namespace TTOG
             {
                 this.animations[3].ImageIndex = 10;
                 this.animations[3].ImageSpeed = 0;
-                Node item = Nodes[Controller.nodeIndex];
+                Node node = Nodes[Controller.nodeIndex];
                 if (this.timer > 0)
                 {
                     this.timer--;
@@ -118,7 +118,7 @@ namespace TTOG
                     {
                         Projectile projectile = new Projectile(this.position, Vector2.Normalize(Guy.Position - this.position), false, this.attack);
                         projectile.LoadContent(Content);
-                        item.AddProjectile(projectile);
+                        node.AddProjectile(projectile);
                         Controller.SoundDictionary["Fire"].Play(Controller.sfxVolume, 0f, 0f);
                     }
                 }
@@ -130,60 +130,60 @@ namespace TTOG
                 if (this.spawnTimer <= 0)
                 {
                     this.spawnTimer = 600;
-                    // The upper bound of Next is exclusive, so num is 0..7 and always matches one
-                    // of the eight branches.
-                    int num = Controller.random.Next(0, 8);
+                    // The upper bound of Next is exclusive, so summon is 0..7 and always matches
+                    // one of the eight branches.
+                    int summon = Controller.random.Next(0, 8);
                     // The bolt and the summoned enemy land 32..99 units from the current node's
                     // position on each axis.
-                    this.lPos = new Vector2(Controller.random.Next(32, 100), Controller.random.Next(32, 100)) + item.Position;
+                    this.lightningPosition = new Vector2(Controller.random.Next(32, 100), Controller.random.Next(32, 100)) + node.Position;
                     Controller.SoundDictionary["Thunder"].Play(Controller.sfxVolume / 2f, 0f, 0f);
-                    if (num == 0)
+                    if (summon == 0)
                     {
-                        Slime slime = new Slime(this.lPos);
+                        Slime slime = new Slime(this.lightningPosition);
                         slime.LoadContent(Content);
-                        item.Enemies.Add(slime);
+                        node.Enemies.Add(slime);
                     }
-                    else if (num == 1)
+                    else if (summon == 1)
                     {
-                        BlackSlime blackSlime = new BlackSlime(this.lPos);
+                        BlackSlime blackSlime = new BlackSlime(this.lightningPosition);
                         blackSlime.LoadContent(Content);
-                        item.Enemies.Add(blackSlime);
+                        node.Enemies.Add(blackSlime);
                     }
-                    else if (num == 2)
+                    else if (summon == 2)
                     {
-                        Eye eye = new Eye(this.lPos);
+                        Eye eye = new Eye(this.lightningPosition);
                         eye.LoadContent(Content);
-                        item.Enemies.Add(eye);
+                        node.Enemies.Add(eye);
                     }
-                    else if (num == 3)
+                    else if (summon == 3)
                     {
-                        Skull skull = new Skull(this.lPos);
+                        Skull skull = new Skull(this.lightningPosition);
                         skull.LoadContent(Content);
-                        item.Enemies.Add(skull);
+                        node.Enemies.Add(skull);
                     }
-                    else if (num == 4)
+                    else if (summon == 4)
                     {
-                        InvisibleSlime slime2 = new InvisibleSlime(this.lPos);
-                        slime2.LoadContent(Content);
-                        item.Enemies.Add(slime2);
+                        InvisibleSlime invisibleSlime = new InvisibleSlime(this.lightningPosition);
+                        invisibleSlime.LoadContent(Content);
+                        node.Enemies.Add(invisibleSlime);
                     }
-                    else if (num == 5)
+                    else if (summon == 5)
                     {
-                        Helmet helmet = new Helmet(this.lPos);
+                        Helmet helmet = new Helmet(this.lightningPosition);
                         helmet.LoadContent(Content);
-                        item.Enemies.Add(helmet);
+                        node.Enemies.Add(helmet);
                     }
-                    else if (num == 6)
+                    else if (summon == 6)
                     {
-                        Damocles damocles = new Damocles(this.lPos);
+                        Damocles damocles = new Damocles(this.lightningPosition);
                         damocles.LoadContent(Content);
-                        item.Enemies.Add(damocles);
+                        node.Enemies.Add(damocles);
                     }
-                    else if (num == 7)
+                    else if (summon == 7)
                     {
-                        Wisp wisp = new Wisp(this.lPos);
+                        Wisp wisp = new Wisp(this.lightningPosition);
                         wisp.LoadContent(Content);
-                        item.Enemies.Add(wisp);
+                        node.Enemies.Add(wisp);
                     }
                     // Starts the summon bolt. Draw shows it only while ImageSpeed > 0, and the
                     // check after the animation updates stops it and rewinds it once it reaches
@@ -201,24 +201,24 @@ namespace TTOG
             
            // The sword is tested as a 1×1 point AttackRadius away from the player. It points up by
            // default, and directions 1, 2 and 3 point right, down and left.
-           Rectangle rectangle = new Rectangle(0, (int) -Guy.AttackRadius, 1, 1);
+           Rectangle sword = new Rectangle(0, (int) -Guy.AttackRadius, 1, 1);
                 if (Guy.Direction == 1)
                 {
-                    rectangle = new Rectangle((int) Guy.AttackRadius, 0, 1, 1);
+                    sword = new Rectangle((int) Guy.AttackRadius, 0, 1, 1);
                 }
                 if (Guy.Direction == 2)
                 {
-                    rectangle = new Rectangle(0, (int) Guy.AttackRadius, 1, 1);
+                    sword = new Rectangle(0, (int) Guy.AttackRadius, 1, 1);
                 }
                 if (Guy.Direction == 3)
                 {
-                    rectangle = new Rectangle((int) -Guy.AttackRadius, 0, 1, 1);
+                    sword = new Rectangle((int) -Guy.AttackRadius, 0, 1, 1);
                 }
-                rectangle.X += (int) Guy.Position.X;
-                rectangle.Y += (int) Guy.Position.Y;
+                sword.X += (int) Guy.Position.X;
+                sword.Y += (int) Guy.Position.Y;
                 // HasAttacked limits each swing to one hit. hurtTimer gives 4 ticks of immunity,
                 // and hits are blocked while the player is hurt.
-                if (this.rectangle.Intersects(rectangle) && Guy.AttackTimer > 0 && Guy.HurtTimer == 0 && !Guy.HasAttacked && this.hurtTimer == 0)
+                if (this.rectangle.Intersects(sword) && Guy.AttackTimer > 0 && Guy.HurtTimer == 0 && !Guy.HasAttacked && this.hurtTimer == 0)
                 {
                     this.health -= Guy.Attack;
                     Guy.HasAttacked = true;
