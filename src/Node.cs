@@ -865,9 +865,9 @@ namespace TTOG
                         int number = Controller.random.Next(10, 15);
                         for (int i = 0; i < number; i++)
                         {
-                            BlackSlime blak = new BlackSlime(new Vector2(Controller.random.Next(32, 168), Controller.random.Next(32, 168)) + position);
-                            blak.LoadContent(Content);
-                            enemies.Add(blak);
+                            BlackSlime black = new BlackSlime(new Vector2(Controller.random.Next(32, 168), Controller.random.Next(32, 168)) + position);
+                            black.LoadContent(Content);
+                            enemies.Add(black);
                         }
                     }
 
@@ -911,9 +911,9 @@ namespace TTOG
                                 int number = Controller.random.Next(6, 13 + factor);
                                 for (int j = 0; j < number; j++)
                                 {
-                                    BlackSlime slim = new BlackSlime(new Vector2(Controller.random.Next(32, 168), Controller.random.Next(32, 168)) + position);
-                                    slim.LoadContent(Content);
-                                    enemies.Add(slim);
+                                    BlackSlime black = new BlackSlime(new Vector2(Controller.random.Next(32, 168), Controller.random.Next(32, 168)) + position);
+                                    black.LoadContent(Content);
+                                    enemies.Add(black);
                                 }
                             }
 
@@ -922,9 +922,9 @@ namespace TTOG
                                 int number = Controller.random.Next(5, 11 + factor);
                                 for (int j = 0; j < number; j++)
                                 {
-                                    InvisibleSlime slim = new InvisibleSlime(new Vector2(Controller.random.Next(32, 168), Controller.random.Next(32, 168)) + position);
-                                    slim.LoadContent(Content);
-                                    enemies.Add(slim);
+                                    InvisibleSlime invis = new InvisibleSlime(new Vector2(Controller.random.Next(32, 168), Controller.random.Next(32, 168)) + position);
+                                    invis.LoadContent(Content);
+                                    enemies.Add(invis);
                                 }
                             }
 
@@ -933,9 +933,9 @@ namespace TTOG
                                 int number = Controller.random.Next(4, 9 + factor);
                                 for (int j = 0; j < number; j++)
                                 {
-                                    Skull skul = new Skull(new Vector2(Controller.random.Next(32, 168), Controller.random.Next(32, 168)) + position);
-                                    skul.LoadContent(Content);
-                                    enemies.Add(skul);
+                                    Skull skull = new Skull(new Vector2(Controller.random.Next(32, 168), Controller.random.Next(32, 168)) + position);
+                                    skull.LoadContent(Content);
+                                    enemies.Add(skull);
                                 }
                             }
 
