@@ -52,7 +52,7 @@ namespace TTOG
             velocity = Vector2.Zero;
 
             bool blocked = false;
-            Rectangle r = rectangle;
+            Rectangle sight = rectangle;
 
             // Only the walking animation steers. Its frame picks both the direction and a
             // 200-pixel sight strip that starts at the hit box and points the same way.
@@ -63,32 +63,32 @@ namespace TTOG
                     // Frame 0 faces down, so the strip keeps the top of the box and reaches 200
                     // pixels below it.
                     velocity.Y = 0.5f;
-                    r.Height = 200;
+                    sight.Height = 200;
                 }
                 if (animations[animationIndex].ImageIndex == 1)
                 {
                     velocity.X = 0.5f;
-                    r.Width = 200;
+                    sight.Width = 200;
                 }
                 if (animations[animationIndex].ImageIndex == 2)
                 {
                     velocity.Y = -0.5f;
                     // For up and left the strip is moved back by 200 first, so it ends at the box
                     // edge instead of starting there.
-                    r.Y -= 200;
-                    r.Height = 200;
+                    sight.Y -= 200;
+                    sight.Height = 200;
                 }
                 if (animations[animationIndex].ImageIndex == 3)
                 {
                     velocity.X = -0.5f;
-                    r.X -= 200;
-                    r.Width = 200;
+                    sight.X -= 200;
+                    sight.Width = 200;
                 }
             }
 
             // While the player is in the strip the frame never advances, so the facing, and
             // therefore the direction, stays locked on the player.
-            if (r.Intersects(Guy.Rectangle))
+            if (sight.Intersects(Guy.Rectangle))
             {
                 blocked = true;
             }
